@@ -129,7 +129,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0006);
+            m_DeviceId = BitConverter.GetBytes((UInt16)0x0102);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
