@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Concurrent;
+using System.Threading;
 using CSysMess;
 
 namespace DevOpt
@@ -48,6 +49,9 @@ namespace DevOpt
             Console.WriteLine("Out2 set and read back: gain {0}, mute {1}", Dm.ChGainList["Out2"].Gain, Dm.ChGainList["Out2"].Mute);
 
             UsbDataSend.SendStop();
+            // SendStop does not wait for the worker: let it leave its loop, or the runtime aborts it at exit
+            // and its catch reports the device as left
+            Thread.Sleep(100);
             UsbDataSend.CloseUSB();
             return 0;
         }
