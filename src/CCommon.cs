@@ -1,5 +1,4 @@
 using System;
-using System.Text;
 
 namespace DevOpt
 {
@@ -10,13 +9,7 @@ namespace DevOpt
         /// </summary>
         public static string ByteToString(byte[] data, int len)
         {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < len; i++)
-            {
-                if (i > 0) sb.Append(' ');
-                sb.Append(data[i].ToString("X2"));
-            }
-            return sb.ToString();
+            return BitConverter.ToString(data, 0, len).Replace('-', ' ');
         }
 
         /// <summary>
@@ -24,12 +17,7 @@ namespace DevOpt
         /// </summary>
         public static string ByteArrToStr(byte[] data, int len)
         {
-            StringBuilder sb = new StringBuilder();
-            for (int i = 0; i < len; i++)
-            {
-                sb.Append(data[i].ToString("X2"));
-            }
-            return sb.ToString();
+            return BitConverter.ToString(data, 0, len).Replace("-", "");
         }
     }
 }
