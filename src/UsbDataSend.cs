@@ -35,11 +35,11 @@ namespace DevOpt
         private static object _lck = new object();
         private static UInt16 _fid = 0;
 
-        private static void Send()
+        private static void Send(System.ComponentModel.BackgroundWorker worker)
         {
             try
             {
-                while (!_stop)
+                while (!_stop && !worker.CancellationPending)
                 {
                     if (waitOne)
                     {
@@ -179,7 +179,7 @@ namespace DevOpt
         }
         private static void WorkerDoWork(object sender, System.ComponentModel.DoWorkEventArgs e)
         {
-            Send();
+            Send((System.ComponentModel.BackgroundWorker)sender);
         }
 
         /// <summary>

@@ -71,6 +71,18 @@ namespace DevOpt.Tests
             Assert.False(F.Await(0x0101, () => AmFunBuild.PstInfoGet(Id, true, ref d), 300));
             // started off xunit's SynchronizationContext, which would wait for the worker to end
             Get(0x0101, () => Task.Run(() => UsbDataSend.SendStart()).Wait());
+            // started again while running: the worker it replaces ends, so a second frame waits for the first
+            List<int> queued = new List<int>();
+            UsbDataSend.IoEvents onLeaved = (write, recdata, comId) => queued.Add(UsbDataSend.DataList.Count);
+            UsbDataSend.DevLeaved += onLeaved;
+            Task.Run(() => UsbDataSend.SendStart()).Wait();
+            Thread.Sleep(50);
+            AmFunBuild.ChGainGet(0x0BAD, 0, 1, true, ref d);
+            AmFunBuild.ChGainGet(0x0BAD, 0, 2, true, ref d);
+            UInt16 id;
+            Assert.True(F.Leaved.TryTake(out id, 5000) && F.Leaved.TryTake(out id, 5000));
+            UsbDataSend.DevLeaved -= onLeaved;
+            Assert.Equal(new List<int> { 1, 0 }, queued);
         }
 
         [Fact]
@@ -163,6 +175,11 @@ namespace DevOpt.Tests
             Get(0x0104, () => AmFunBuild.PstMultiNameGet(Id, true, ref d));
             Assert.Equal("Bass", Dm.PstNames[2].TrimEnd());
             Assert.Equal("Vocal", Dm.PstNames[5].TrimEnd());
+            // the name field is 20 bytes: a longer UTF-8 name is cut before the character that does not fit
+            AmFunBuild.PstSave(Id, 3, "前左高音扬声器", true, ref d);
+            Assert.Equal(8 + 21 + 2, d.Length);
+            Get(0x0103, () => AmFunBuild.PstNameGet(Id, 3, true, ref d));
+            Assert.Equal("前左高音扬声", Dm.PstNames[3].TrimEnd());
         }
 
         [Fact]
