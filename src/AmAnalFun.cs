@@ -25,7 +25,6 @@ namespace DevOpt
             int index = 8;
 
             Array.Copy(rdata, index, Dm.DevPw.PwChars, 0, Dm.DevPw.PwChars.Length);
-            string passwd = Dm.DevPw.GetPw();
         }
 
         public static void AnalPstInfo(byte[] rdata)
@@ -35,7 +34,6 @@ namespace DevOpt
             Dm.PstInfo.StartUp = rdata[index];
             Dm.PstInfo.Current = rdata[++index];
             Dm.PstInfo.Valid = BitConverter.ToUInt16(rdata, ++index);
-            byte[] index1 = Dm.PstInfo.Valids;
         }
 
         public static void AnalPstName(byte[] rdata)

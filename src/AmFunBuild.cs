@@ -22,7 +22,6 @@ namespace DevOpt
             list.Add(0x00);
             list.Add(0x00);
             list.Add(0x00);
-            String data = CCommon.ByteToString(list.ToArray(), list.Count);
             //消息1：发送广播
             UsbDataSend.DataList.Enqueue(list.ToArray());
         }
@@ -96,7 +95,6 @@ namespace DevOpt
             list.Add(0x00);
             list.Add(0x00);
             data = list.ToArray();
-            String str = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -118,7 +116,6 @@ namespace DevOpt
             list.Add(0x00);
             list.Add(0x00);
             data = list.ToArray();
-            String str = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -178,7 +175,6 @@ namespace DevOpt
             list.Add(0x00);
             list.Add(0x00);
             data = list.ToArray();
-            String str = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -478,7 +474,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String str= CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
         public static void ChDelayMultiBpSet(UInt16 pId, Byte pIndex, Dictionary<String, P_Delay> delaylist, bool send, ref byte[] data)
@@ -507,7 +502,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String str = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
         public static void ChDelayModeGet(UInt16 pId, Byte pIndex, bool send, ref byte[] data)
@@ -607,7 +601,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            string str=CCommon.ByteToString(list.ToArray(),list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -675,7 +668,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String str = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
         public static void ChEqMultiBpSet(UInt16 pId, Byte pIndex, Byte chId, Dictionary<int, P_Eq> eqlist, bool send, ref byte[] data)
@@ -1004,7 +996,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String s = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -1104,7 +1095,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String s = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
         public static void BoosterMultiSet(UInt16 pId, Dictionary<Byte, M_Booster> btlist, bool send, ref byte[] data)
@@ -1132,7 +1122,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String s = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
         #endregion BOOSTER
@@ -1318,7 +1307,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String s = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -1367,7 +1355,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String s = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -1432,7 +1419,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String str = CCommon.ByteToString(data,data.Length);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -1455,7 +1441,6 @@ namespace DevOpt
             list.Add(0x00);
             list.Add(0x00);
             data = list.ToArray();
-            String s = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
@@ -1479,7 +1464,6 @@ namespace DevOpt
             m_DeviceId = CalculateCRC(listFrame.ToArray(), frame_len);
             list.AddRange(m_DeviceId);
             data = list.ToArray();
-            String s = CCommon.ByteToString(list.ToArray(), list.Count);
             if (CSysMess.Dm.Online && send) UsbDataSend.DataList.Enqueue(data);
         }
 
