@@ -15,7 +15,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes((UInt16)0xffff);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0003);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_INC_CHEQ);
             list.AddRange(m_DeviceId);
 
             list.Add(0x00);
@@ -51,7 +51,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0005);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_CALC_POW);
             list.AddRange(m_DeviceId);
             list.Add(0x00);
             list.Add(0x00);
@@ -109,7 +109,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0101);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_SAVE_PST);
             list.AddRange(m_DeviceId);
             list.Add(0x00);
             list.Add(0x00);
@@ -147,7 +147,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0103);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_SAVE_PST_TB);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -168,7 +168,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0104);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_SAVE_PST_PAGES);
             list.AddRange(m_DeviceId);
             list.Add(0x00);
             list.Add(0x00);
@@ -280,7 +280,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0201);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHGAIN);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -302,7 +302,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0202);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHGAINS);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -385,7 +385,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0401);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHDELAY);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -407,7 +407,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0402);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHDELAYS);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -511,7 +511,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0403);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHDELAYMODE);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -563,7 +563,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0601);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_EQ);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -587,7 +587,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0602);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_EQS);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -729,7 +729,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0801);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHHP);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -751,7 +751,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0802);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHHPS);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -834,7 +834,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0A01);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHLP);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -856,7 +856,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0A02);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_CHLPS);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
@@ -939,7 +939,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0C01);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_OUTMODE);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(chId);
@@ -960,7 +960,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0C02);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_OUTMODES);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(count);
@@ -1040,7 +1040,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0E01);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_BOOSTER);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
             listFrame.Add(index);
@@ -1061,7 +1061,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x0E02);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_BOOSTERS);
             list.AddRange(m_DeviceId);
             List<byte> listFrame = new List<byte>();
 
@@ -1135,7 +1135,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x1001);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_MAINGAIN);
             list.AddRange(m_DeviceId);
 
             list.Add(0x00);
@@ -1182,7 +1182,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x1201);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_REMDELAY);
             list.AddRange(m_DeviceId);
 
             list.Add(0x00);
@@ -1230,7 +1230,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x1401);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_NOISEGATE);
             list.AddRange(m_DeviceId);
 
             list.Add(0x00);
@@ -1276,7 +1276,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x1601);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_INSRC);
             list.AddRange(m_DeviceId);
 
             list.Add(0x00);
@@ -1321,7 +1321,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x1801);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_SAVE_PST_MIX);
             list.AddRange(m_DeviceId);
 
             List<byte> listFrame = new List<byte>();
@@ -1343,7 +1343,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x1802);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_SAVE_PST_MIXS);
             list.AddRange(m_DeviceId);
 
             List<byte> listFrame = new List<byte>();
@@ -1433,7 +1433,7 @@ namespace DevOpt
             list.Add(0xff);
             byte[] m_DeviceId = BitConverter.GetBytes(pId);
             list.AddRange(m_DeviceId);
-            m_DeviceId = BitConverter.GetBytes((UInt16)0x1B01);
+            m_DeviceId = BitConverter.GetBytes(CProtocol.MSG_WR_SRCATTEN);
             list.AddRange(m_DeviceId);
 
             list.Add(0x00);
