@@ -70,8 +70,7 @@ namespace DevOpt
                         Thread.Sleep(1);
                         continue;
                     }
-                    byte[] tempArr = new byte[] { write[4], write[5] };
-                    UInt16 id = BitConverter.ToUInt16(tempArr, 0);
+                    UInt16 id = BitConverter.ToUInt16(write, 4);
                     _fid = id;
                     switch (id)
                     {
@@ -162,8 +161,8 @@ namespace DevOpt
                     {
                         if (error)
                         {
-                            string zssend = CCommon.ByteToString(write, write.Length);
-                            WriteLog.WriteMessage("发送数据：" + zssend + " 接收超时");
+                            string sent = CCommon.ByteToString(write, write.Length);
+                            WriteLog.WriteMessage("发送数据：" + sent + " 接收超时");
                         }
                         
                         SetOnlineState();
@@ -217,20 +216,20 @@ namespace DevOpt
                 byte[] datalenBytes = GetByteData(frame, 6, 2);
                 string datalenStr = CCommon.ByteArrToStr(datalenBytes, 2);
                 UInt16 datalength = Convert.ToUInt16(datalenStr, 16);
-                UInt16 caclVeryCode = 0;
+                UInt16 calcCheckSum = 0;
                 byte[] data = GetByteData(frame, 8, datalength);
                 if (data == null) return false;
                 for (int i = 0; i < datalength; i++)
                 {
-                    caclVeryCode += data[i];
+                    calcCheckSum += data[i];
                 }
-                caclVeryCode = (UInt16)(~caclVeryCode + 1);
+                calcCheckSum = (UInt16)(~calcCheckSum + 1);
                 //取校验码
-                byte[] verycoderBytes = GetByteData(frame, frame.Length - 2, 2);
-                if (verycoderBytes == null) return false;
-                string verycoderStr = CCommon.ByteArrToStr(verycoderBytes, 2);
-                UInt16 verycode = Convert.ToUInt16(verycoderStr, 16);
-                if (Convert.ToUInt16(caclVeryCode) == verycode)
+                byte[] checkSumBytes = GetByteData(frame, frame.Length - 2, 2);
+                if (checkSumBytes == null) return false;
+                string checkSumStr = CCommon.ByteArrToStr(checkSumBytes, 2);
+                UInt16 checkSum = Convert.ToUInt16(checkSumStr, 16);
+                if (calcCheckSum == checkSum)
                     return true;
             }
             catch (System.Exception ex)
@@ -344,8 +343,8 @@ namespace DevOpt
             //接收到空的数据，丢弃
             if (recdata == null)
             {
-                string zssendtemp = CCommon.ByteToString(write, write.Length);
-                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送数据：" + zssendtemp + " ，\n下位机返回数据为空");
+                string sent = CCommon.ByteToString(write, write.Length);
+                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送数据：" + sent + " ，\n下位机返回数据为空");
                 Array.Clear(buffer, 0, buffer.Length);
                 received_count = 0;
                 return;
@@ -353,15 +352,15 @@ namespace DevOpt
             //接收到数据超出buffer长度，丢弃
             if (received_count + recdata.Length > buffer.Length)
             {
-                string zssendtemp = CCommon.ByteToString(write, write.Length);
-                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + zssendtemp + "，\n接收数据超出范围");
+                string sent = CCommon.ByteToString(write, write.Length);
+                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + sent + "，\n接收数据超出范围");
                 Array.Clear(buffer, 0, buffer.Length);
                 received_count = 0;
                 return;
             }
             if (received_count == 0)
             {
-                int idx = Array.IndexOf(recdata, Convert.ToByte("55", 16));
+                int idx = Array.IndexOf(recdata, (byte)0x55);
                 if (idx >= 0)
                 {
                     Array.Copy(recdata, idx, buffer, received_count, recdata.Length - idx);
@@ -379,12 +378,11 @@ namespace DevOpt
             {
                 return;
             }
-            byte tempByte = buffer[0];
-            if (tempByte != Convert.ToByte("55", 16))
+            if (buffer[0] != 0x55)
             {
-                string zssendtemp = CCommon.ByteToString(write, write.Length);
-                string zsresult = CCommon.ByteToString(buffer, received_count);
-                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + zssendtemp + "，\n接收：" + zsresult + ",帧头不正确");
+                string sent = CCommon.ByteToString(write, write.Length);
+                string received = CCommon.ByteToString(buffer, received_count);
+                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + sent + "，\n接收：" + received + ",帧头不正确");
                 Array.Clear(buffer, 0, buffer.Length);
                 received_count = 0;
                 return;
@@ -394,9 +392,9 @@ namespace DevOpt
             byte[] datalenBytes = GetByteData(buffer, 6, 2);
             if (datalenBytes == null)
             {
-                string zssendtemp = CCommon.ByteToString(write, write.Length);
-                string zsresult = CCommon.ByteToString(buffer, received_count);
-                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + zssendtemp + "，\n接收：" + zsresult + ",取出数据长度错误");
+                string sent = CCommon.ByteToString(write, write.Length);
+                string received = CCommon.ByteToString(buffer, received_count);
+                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + sent + "，\n接收：" + received + ",取出数据长度错误");
                 return;
             }
             string datalenStr = CCommon.ByteArrToStr(datalenBytes, datalenBytes.Length);
@@ -404,7 +402,7 @@ namespace DevOpt
             UInt16 datalength = Convert.ToUInt16(datalenStr, 16);
             //如果用户数据长度小于数据 10还是个数 则数据不完整
             UInt16 recpcklen = (UInt16)(datalength + 10);
-            if (recpcklen > (UInt16)received_count) return;
+            if (recpcklen > received_count) return;
             //完整的帧数据，第一个字节是0x55。加上后面的字节
             byte[] recpackdata = new byte[recpcklen];
             Array.Copy(buffer, 0, recpackdata, 0, recpcklen);
@@ -426,9 +424,9 @@ namespace DevOpt
                 //接受数据出错将缓存清空
                 Array.Clear(buffer, 0, buffer.Length);
                 received_count = 0;
-                string zstemp = CCommon.ByteToString(recpackdata, recpcklen);
-                string zssendtemp = CCommon.ByteToString(write, write.Length);
-                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + zssendtemp + "，\n接收：" + zstemp + ",数据验证错误");
+                string received = CCommon.ByteToString(recpackdata, recpcklen);
+                string sent = CCommon.ByteToString(write, write.Length);
+                WriteLog.WriteMessage("设定超时时间：" + timeout + "，\n发送：" + sent + "，\n接收：" + received + ",数据验证错误");
                 return;
             }
         }
