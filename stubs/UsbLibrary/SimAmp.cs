@@ -61,7 +61,7 @@ namespace DevOpt
                 return null;
 
             List<byte> r = new List<byte>(q);// a get's reply starts with its request, a set's is its request
-            byte[] info = T("I"), names = T("P");// info: StartUp, Current, Valid (bit n of the little-endian UInt16: preset n saved)
+            byte[] info = Table("I"), names = Table("P");// info: StartUp, Current, Valid (bit n of the little-endian UInt16: preset n saved)
             switch (cmd)
             {
                 case 0x0002: break;
@@ -96,7 +96,7 @@ namespace DevOpt
                     break;
                 case 0x0108:
                     foreach (char t in "GDMEHL")
-                        _tables[t.ToString() + q[1]] = (byte[])T(t.ToString() + q[0]).Clone();
+                        _tables[t.ToString() + q[1]] = (byte[])Table(t.ToString() + q[0]).Clone();
                     Array.Copy(names, q[0] * 20, names, q[1] * 20, 20);
                     info[2 + q[1] / 8] |= (byte)(1 << q[1] % 8);
                     break;
@@ -110,7 +110,7 @@ namespace DevOpt
                 case 0x0502: Put(q, 2, "D" + q[0], 3, 0, q[1]); break;
                 case 0x0504:
                     for (int i = 0; i < q[1]; i++)
-                        T("D" + q[0])[i * 3 + 2] = q[2 + i];
+                        Table("D" + q[0])[i * 3 + 2] = q[2 + i];
                     break;
                 case 0x0403: Get(r, "M" + q[0], 5, 0, 1); break;
                 case 0x0503: Put(q, 2, "M" + q[0], 5, 0, 1); break;
@@ -120,9 +120,9 @@ namespace DevOpt
                 case 0x0702: Put(q, 4, "E" + q[0], 8, q[1] * 31, q[2]); break;
                 case 0x0703:
                     for (int i = 0; i < q[2]; i++)
-                        T("E" + q[0])[(q[1] * 31 + i) * 8 + 7] = q[3 + i];
+                        Table("E" + q[0])[(q[1] * 31 + i) * 8 + 7] = q[3 + i];
                     break;
-                case 0x0704: Array.Clear(T("E" + q[0]), q[1] * 31 * 8, 31 * 8); break;
+                case 0x0704: Array.Clear(Table("E" + q[0]), q[1] * 31 * 8, 31 * 8); break;
                 case 0x0801: Get(r, "H" + q[0], 4, q[1], 1); break;
                 case 0x0802: Get(r, "H" + q[0], 4, 0, q[1]); break;
                 case 0x0901: Put(q, 2, "H" + q[0], 4, q[1], 1); break;
@@ -191,7 +191,7 @@ namespace DevOpt
         }
 
         // a table, all zeros when first used
-        private byte[] T(string name)
+        private byte[] Table(string name)
         {
             byte[] table;
             if (!_tables.TryGetValue(name, out table))
@@ -202,13 +202,13 @@ namespace DevOpt
         // appends records first..first+count-1 of a table to a reply
         private void Get(List<byte> r, string name, int size, int first, int count)
         {
-            r.AddRange(T(name).Skip(first * size).Take(count * size));
+            r.AddRange(Table(name).Skip(first * size).Take(count * size));
         }
 
         // stores count records from a request, starting at record first
         private void Put(byte[] q, int at, string name, int size, int first, int count)
         {
-            Array.Copy(q, at, T(name), first * size, count * size);
+            Array.Copy(q, at, Table(name), first * size, count * size);
         }
     }
 }
