@@ -190,9 +190,8 @@ namespace DevOpt
             List<byte> listFrame = new List<byte>();
             listFrame.Add(pIndex);
 
-            String str = pName.PadRight(20, ' ');
-            char[] array_Chars = str.ToArray();
-            Byte[] array_Bytes = Enumerable.Repeat((byte)' ', 20).ToArray();//名称固定20字节，放不下的字符截去
+            char[] array_Chars = pName.ToArray();
+            Byte[] array_Bytes = Enumerable.Repeat((byte)' ', 20).ToArray();//名称固定20字节，空格补齐，放不下的字符截去
             System.Text.Encoding.UTF8.GetEncoder().Convert(array_Chars, 0, array_Chars.Length, array_Bytes, 0, 20, true, out _, out _, out _);
             listFrame.AddRange(array_Bytes);
 
